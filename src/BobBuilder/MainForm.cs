@@ -1,0 +1,136 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using WeifenLuo.WinFormsUI.Docking;
+
+namespace BobBuilder
+{
+	/// <summary>
+	/// The main window: the menus, and the docking panel that holds an Editor and a Browser tab for every
+	/// open document, editors on the left and previews on the right.
+	/// </summary>
+	class MainForm : Form
+	{
+		private DockPanel _DockPanel = new DockPanel();
+
+		public MainForm()
+		{
+			Name = "MainForm";
+			Text = Application.ProductName;
+			ClientSize = new Size(1000, 700);
+
+			// The panel needs its theme before any content is shown.
+			_DockPanel.Theme = new DockPanelTheme.PlainTheme();
+			_DockPanel.Dock = DockStyle.Fill;
+			_DockPanel.DocumentStyle = DocumentStyle.DockingWindow;
+			Controls.Add(_DockPanel);
+
+			MenuStrip menu = new MenuStrip();
+			menu.Items.Add(DropDown("&File",
+				Item("&New", Keys.Control | Keys.N, delegate { Controller.Execute(this, new Command.New()); }),
+				Item("&Open...", Keys.Control | Keys.O, delegate { FileOpen(); }),
+				Item("&Save", Keys.Control | Keys.S, delegate { Execute(doc => new Command.Save(doc)); }),
+				Item("Save &As...", Keys.None, delegate { Execute(doc => new Command.Save(doc) { Rename = true }); }),
+				Item("Save A&ll", Keys.Control | Keys.Shift | Keys.S, delegate { Controller.Execute(this, new Command.SaveAll()); }),
+				Item("&Close", Keys.Control | Keys.W, delegate { Execute(doc => new Command.Close(doc)); }),
+				Item("Close All", Keys.None, delegate { Controller.Execute(this, new Command.CloseAll()); }),
+				Item("E&xit", Keys.None, delegate { Close(); })));
+			MainMenuStrip = menu;
+			Controls.Add(menu);
+
+			Controller.ExecuteEvent += new EventHandler<CommandEventArgs>(HandleExecuteEvent);
+		}
+
+		private static ToolStripMenuItem DropDown(string text, params ToolStripItem[] items)
+		{
+			ToolStripMenuItem menu = new ToolStripMenuItem(text);
+			menu.DropDownItems.AddRange(items);
+			return menu;
+		}
+
+		private static ToolStripMenuItem Item(string text, Keys keys, EventHandler click)
+		{
+			ToolStripMenuItem item = new ToolStripMenuItem(text, null, click);
+			item.ShortcutKeys = keys;
+			return item;
+		}
+
+		/// <summary>
+		/// Runs a command on the current document; nothing happens when no document is open.
+		/// </summary>
+		private void Execute(Func<Document, Command.ICommand> command)
+		{
+			Document document = Controller.CurrentDocument;
+			if (null != document) Controller.Execute(this, command(document));
+		}
+
+		private void FileOpen()
+		{
+			OpenFileDialog dlg = new OpenFileDialog();
+			dlg.Filter = "HTML files ( *.html, *.htm )|*.html;*.htm|All Files ( *.* )|*.*";
+			if (DialogResult.OK != dlg.ShowDialog(this)) return;
+			Controller.Execute(this, new Command.Open(new Document(dlg.FileName)));
+		}
+
+		private void HandleExecuteEvent(object sender, CommandEventArgs e)
+		{
+			switch (e.Command.CommandId)
+			{
+				case Command.CommandId.GetCurrentDocument:
+					ContentBase content = _DockPanel.ActiveDocument as ContentBase;
+					if (null != content) e.Command.Document = content.Document;
+					break;
+				case Command.CommandId.Open:
+					// A file that could not be read gets no tabs.
+					if (null == e.Command.Exception) ShowDocument(e.Command.Document);
+					break;
+			}
+		}
+
+		/// <summary>
+		/// Editors share one pane and previews another, so a preview brought to the front never hides
+		/// its editor.
+		/// </summary>
+		private void ShowDocument(Document document)
+		{
+			Editor editor = new Editor(document);
+			Browser browser = new Browser(document);
+			DockPane editors = PaneOf<Editor>();
+			DockPane browsers = PaneOf<Browser>();
+
+			if (null != editors) editor.Show(editors, null);
+			else editor.Show(_DockPanel, DockState.Document);
+
+			if (null != browsers) browser.Show(browsers, null);
+			else browser.Show(editor.Pane, DockAlignment.Right, 0.5);
+
+			editor.Activate();
+		}
+
+		private DockPane PaneOf<T>() where T : ContentBase
+		{
+			foreach (IDockContent content in _DockPanel.Contents)
+			{
+				if (content is T && content.DockHandler.DockState == DockState.Document) return content.DockHandler.Pane;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Every document is closed first; a cancel keeps the window open.
+		/// </summary>
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			Command.CloseAll closeAll = new Command.CloseAll();
+			Controller.Execute(this, closeAll);
+			e.Cancel = closeAll.Cancel;
+			base.OnFormClosing(e);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			Controller.ExecuteEvent -= new EventHandler<CommandEventArgs>(HandleExecuteEvent);
+			base.Dispose(disposing);
+		}
+	}
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using WeifenLuo.WinFormsUI.Docking;
+using Xunit;
+
+// WinForms objects made on several threads crash Mono's test host.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BobBuilder.Tests
+{
+	/// <summary>
+	/// Installed as the Controller's instance: records failures instead of showing a dialog.
+	/// </summary>
+	internal class RecordingController : Controller
+	{
+		public static readonly RecordingController Current = Install();
+		public readonly List<Exception> Exceptions = new List<Exception>();
+
+		private static RecordingController Install()
+		{
+			Glob.Init();
+			RecordingController controller = new RecordingController();
+			Instance = controller;
+			return controller;
+		}
+
+		protected override void HandleExceptionCore(Command.ICommand command, Exception x, string message)
+		{
+			command.Exception = x;
+			Exceptions.Add(x);
+		}
+	}
+
+	/// <summary>
+	/// The main window as the program shows it, with the Controller recording failures.
+	/// </summary>
+	internal sealed class Window : IDisposable
+	{
+		public readonly MainForm Form = new MainForm();
+		public readonly RecordingController Controller = RecordingController.Current;
+
+		public Window()
+		{
+			Controller.Exceptions.Clear();
+			Form.Show();
+			Pump();
+		}
+
+		public DockPanel DockPanel { get { return Form.Controls.OfType<DockPanel>().Single(); } }
+		public List<Editor> Editors { get { return DockPanel.Contents.OfType<Editor>().ToList(); } }
+		public List<Browser> Browsers { get { return DockPanel.Contents.OfType<Browser>().ToList(); } }
+
+		public static EditorControl EditorControl(Editor editor) { return editor.Controls.OfType<EditorControl>().Single(); }
+
+		/// <summary>
+		/// Runs the message loop until the condition holds, five seconds at most.
+		/// </summary>
+		public static bool Pump(Func<bool> until = null)
+		{
+			DateTime end = DateTime.Now.AddSeconds(until == null ? 0.2 : 5);
+			do
+			{
+				Application.DoEvents();
+				if (until != null && until()) return true;
+				Thread.Sleep(10);
+			}
+			while (DateTime.Now < end);
+			return until == null;
+		}
+
+		public void Dispose()
+		{
+			BobBuilder.Controller.Execute(Form, new Command.CloseAll());
+			Form.Dispose();
+			Pump();
+		}
+	}
+}
