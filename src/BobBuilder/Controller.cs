@@ -196,12 +196,12 @@ namespace BobBuilder
 		{
 			Document document = command.Document;
 			// Save As, and any document that has never been saved, asks for a path first;
-			// cancelling the dialog leaves the document unchanged.
+			// cancelling the dialog leaves the document unchanged and marks the command as not saved.
 			if (command.Rename || string.IsNullOrEmpty(command.Document.Filepath))
 			{
 				SaveFileDialog dlg = new SaveFileDialog();
 				dlg.Filter = "HTML files ( *.html, *.htm )|*.html;*.htm|All Files ( *.* )|*.*";
-				if (DialogResult.OK != dlg.ShowDialog(sender as IWin32Window)) return;
+				if (DialogResult.OK != dlg.ShowDialog(sender as IWin32Window)) { command.Exception = new OperationCanceledException("Save cancelled"); return; }
 				command.Document.Filepath = dlg.FileName;
 			}
 			try

@@ -23,6 +23,7 @@ namespace BobBuilder
 			_DockPanel.Theme = new DockPanelTheme.PlainTheme();
 			_DockPanel.Dock = DockStyle.Fill;
 			_DockPanel.DocumentStyle = DocumentStyle.DockingWindow;
+			_DockPanel.ActiveDocumentChanged += new EventHandler(HandleActiveDocumentChanged);
 			Controls.Add(_DockPanel);
 
 			MenuStrip menu = new MenuStrip();
@@ -35,6 +36,33 @@ namespace BobBuilder
 				Item("&Close", Keys.Control | Keys.W, delegate { Execute(doc => new Command.Close(doc)); }),
 				Item("Close All", Keys.None, delegate { Controller.Execute(this, new Command.CloseAll()); }),
 				Item("E&xit", Keys.None, delegate { Close(); })));
+			ToolStripMenuItem undo = Item("&Undo", Keys.Control | Keys.Z, delegate { OnEditor(editor => editor.EditUndo()); });
+			ToolStripMenuItem redo = Item("&Redo", Keys.Control | Keys.Y, delegate { OnEditor(editor => editor.EditRedo()); });
+			ToolStripMenuItem edit = DropDown("&Edit", undo, redo,
+				Item("Cu&t", Keys.None, delegate { OnEditor(editor => editor.EditCut()); }),
+				Item("&Copy", Keys.None, delegate { OnEditor(editor => editor.EditCopy()); }),
+				Item("&Paste", Keys.None, delegate { OnEditor(editor => editor.EditPaste()); }),
+				Item("&Delete", Keys.None, delegate { OnEditor(editor => editor.EditDelete()); }));
+			// Undo and Redo are enabled as the active editor's undo stack allows.
+			edit.DropDownOpening += delegate
+			{
+				Editor editor = ActiveEditor;
+				undo.Enabled = null != editor && editor.CanEditUndo;
+				redo.Enabled = null != editor && editor.CanEditRedo;
+			};
+			menu.Items.Add(edit);
+			menu.Items.Add(DropDown("F&ormat",
+				Item("&Bold", Keys.Control | Keys.B, delegate { OnEditor(editor => editor.EditWrap("b")); }),
+				Item("&Italic", Keys.Control | Keys.I, delegate { OnEditor(editor => editor.EditWrap("i")); }),
+				Item("&Code", Keys.None, delegate { OnEditor(editor => editor.EditWrap("code")); }),
+				Item("&Pre", Keys.None, delegate { OnEditor(editor => editor.EditWrap("<pre lang=\"" + Glob.Options.PreLang + "\">", "</pre>")); }),
+				Item("&Linkify", Keys.Control | Keys.L, delegate { OnEditor(editor => editor.Linkify()); }),
+				Item("Insert &Non-breaking Space", Keys.None, delegate { OnEditor(editor => editor.EditInsert("&nbsp;")); })));
+			menu.Items.Add(DropDown("&Window",
+				Item("&Split", Keys.None, delegate { OnEditor(editor => editor.WindowSplit()); })));
+			menu.Items.Add(DropDown("&Tools",
+				Item("&Table of Contents", Keys.None, delegate { Controller.Execute(this, new Command.SetTableOfContents()); }),
+				Item("&Refresh", Keys.F5, delegate { Controller.Execute(this, new Command.RefreshAll()); })));
 			MainMenuStrip = menu;
 			Controls.Add(menu);
 
@@ -62,6 +90,38 @@ namespace BobBuilder
 		{
 			Document document = Controller.CurrentDocument;
 			if (null != document) Controller.Execute(this, command(document));
+		}
+
+		/// <summary>
+		/// The Editor of the current document, whether its editor or its preview is active.
+		/// </summary>
+		private Editor ActiveEditor
+		{
+			get
+			{
+				Document document = Controller.CurrentDocument;
+				foreach (IDockContent content in _DockPanel.Contents)
+				{
+					Editor editor = content as Editor;
+					if (null != editor && null != document && editor.Document.Id == document.Id) return editor;
+				}
+				return null;
+			}
+		}
+
+		private void OnEditor(Action<Editor> action)
+		{
+			Editor editor = ActiveEditor;
+			if (null != editor) action(editor);
+		}
+
+		/// <summary>
+		/// An activated Editor brings its document's preview to the front.
+		/// </summary>
+		private void HandleActiveDocumentChanged(object sender, EventArgs e)
+		{
+			Editor editor = _DockPanel.ActiveDocument as Editor;
+			if (null != editor) Controller.Execute(editor, new Command.SetCurrentDocument(editor.Document));
 		}
 
 		private void FileOpen()

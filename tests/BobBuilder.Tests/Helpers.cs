@@ -55,6 +55,20 @@ namespace BobBuilder.Tests
 
 		public static EditorControl EditorControl(Editor editor) { return editor.Controls.OfType<EditorControl>().Single(); }
 
+		public ToolStripMenuItem MenuItem(string menu, string item)
+		{
+			ToolStripMenuItem dropDown = Form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == menu);
+			dropDown.ShowDropDown();
+			dropDown.HideDropDown();
+			return dropDown.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == item);
+		}
+
+		public void Click(string menu, string item)
+		{
+			MenuItem(menu, item).PerformClick();
+			Pump();
+		}
+
 		/// <summary>
 		/// Runs the message loop until the condition holds, five seconds at most.
 		/// </summary>
@@ -71,8 +85,12 @@ namespace BobBuilder.Tests
 			return until == null;
 		}
 
+		/// <summary>
+		/// Changes are dropped, so closing asks nothing.
+		/// </summary>
 		public void Dispose()
 		{
+			foreach (Editor editor in Editors) editor.Document.Text = editor.Document.OriginalText = EditorControl(editor).Text;
 			BobBuilder.Controller.Execute(Form, new Command.CloseAll());
 			Form.Dispose();
 			Pump();

@@ -73,9 +73,11 @@ namespace BobBuilder.Actions
 
 						// Inserting at the text end first leaves textGroup.Start and aopenGroup
 						// unshifted for the steps below.
+						// Edits above the caret move the place where it stood in the text.
 						if (acloseGroup == null)
 						{
 							textArea.Document.Insert(textGroup.End, "</a>");
+							if (textGroup.End < offset) offset += "</a>".Length;
 							count++;
 						}
 
@@ -83,6 +85,7 @@ namespace BobBuilder.Actions
 						if (aopenGroup == null || !aopenGroup.Text.Equals(ancr, StringComparison.OrdinalIgnoreCase))
 						{
 							textArea.Document.Insert(textGroup.Start, ancr);
+							if (textGroup.Start < offset) offset += ancr.Length;
 							count++;
 
 							if (aopenGroup != null)
@@ -93,36 +96,45 @@ namespace BobBuilder.Actions
 								if (!string.IsNullOrEmpty(name) && name.StartsWith(AnchorNamePrefix))
 								{
 									textArea.Document.Remove(aopenGroup.Start, aopenGroup.Length);
+									if (aopenGroup.Start < offset) offset -= aopenGroup.Length;
 									count++;
 								}
 							}
 						}
 					}
 
-					int prevLevel = 0;
+					// The levels of the open lists, innermost on top; the outermost list stays open to the
+					// end, so the table is one list whatever order the levels come in.
+					Stack<int> levels = new Stack<int>();
 					string tableOfContents = _Heading + "\n";
 					foreach (M m in ms)
 					{
 						var level = m.Level;
-						if (level > prevLevel)
-						{
-							tableOfContents += "<ul>\n";
-						}
-						if (level < prevLevel)
+						while (levels.Count > 1 && level < levels.Peek())
 						{
 							tableOfContents += "</ul>\n";
+							levels.Pop();
+						}
+						if (levels.Count == 0 || level > levels.Peek())
+						{
+							tableOfContents += "<ul>\n";
+							levels.Push(level);
 						}
 
 						tableOfContents += "<li><a href=\"#" + m.Anchor + "\">" + m.Match.Groups["text"] + "</a></li>\n";
-						prevLevel = level;
 					}
 
 					// With no accepted headings this yields an empty "<ul></ul>" list.
-					if (prevLevel == 0)
+					if (levels.Count == 0)
 					{
 						tableOfContents += "<ul>";
+						levels.Push(0);
 					}
 
+					for (; levels.Count > 1; levels.Pop())
+					{
+						tableOfContents += "</ul>\n";
+					}
 					tableOfContents += "</ul>";
 
 					// Searched after the anchor edits, so its offsets match the current text.
@@ -163,8 +175,8 @@ namespace BobBuilder.Actions
 						}
 					}
 
-					// Without an earlier table, the insert goes at the caret offset read before
-					// any edit.
+					// Without an earlier table, the insert goes where the caret stood in the text
+					// before the command.
 					textArea.Document.Insert(offset, tableOfContents);
 					count++;
 				}
