@@ -83,9 +83,8 @@ namespace BobBuilder
 			try
 			{
 				Directory.CreateDirectory(Path.GetDirectoryName(path));
-				// OpenWrite does not truncate the file, so a shorter payload leaves the old
-				// trailing bytes in place.
-				using (Stream stream = File.OpenWrite(path))
+				// Create truncates the file, so a shorter payload leaves no old bytes behind.
+				using (Stream stream = File.Create(path))
 				{
 					System.Runtime.Serialization.Formatters.Binary.BinaryFormatter serializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
 					serializer.Serialize(stream, EditorProperties);
@@ -171,7 +170,7 @@ namespace BobBuilder
 			try
 			{
 				Directory.CreateDirectory(Path.GetDirectoryName(path));
-				using (Stream stream = File.OpenWrite(path))
+				using (Stream stream = File.Create(path))
 				{
 					System.Runtime.Serialization.Formatters.Binary.BinaryFormatter serializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
 					serializer.Serialize(stream, Glob.Options);

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -12,12 +13,19 @@ namespace BobBuilder
 	class MainForm : Form
 	{
 		private DockPanel _DockPanel = new DockPanel();
+		private Common.FormPosition _Position;
+		/// <summary>
+		/// The file last opened or saved, opened again at start when the option is on.
+		/// </summary>
+		private static Common.Setting s_LastFile = new Common.Setting("LastFile", string.Empty);
 
 		public MainForm()
 		{
 			Name = "MainForm";
 			Text = Application.ProductName;
 			ClientSize = new Size(1000, 700);
+			_Position = new Common.FormPosition(this);
+			_Position.Restore();
 
 			// The panel needs its theme before any content is shown.
 			_DockPanel.Theme = new DockPanelTheme.PlainTheme();
@@ -62,7 +70,8 @@ namespace BobBuilder
 				Item("&Split", Keys.None, delegate { OnEditor(editor => editor.WindowSplit()); })));
 			menu.Items.Add(DropDown("&Tools",
 				Item("&Table of Contents", Keys.None, delegate { Controller.Execute(this, new Command.SetTableOfContents()); }),
-				Item("&Refresh", Keys.F5, delegate { Controller.Execute(this, new Command.RefreshAll()); })));
+				Item("&Refresh", Keys.F5, delegate { Controller.Execute(this, new Command.RefreshAll()); }),
+				Item("&Options...", Keys.None, delegate { ToolsOptions(); })));
 			MainMenuStrip = menu;
 			Controls.Add(menu);
 
@@ -132,6 +141,20 @@ namespace BobBuilder
 			Controller.Execute(this, new Command.Open(new Document(dlg.FileName)));
 		}
 
+		private void ToolsOptions()
+		{
+			DlgOptions dlg = new DlgOptions();
+			dlg.EditorProperties = Glob.EditorProperties;
+			dlg.ShowDialog(this);
+		}
+
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			string path = s_LastFile.Text;
+			if (Glob.Options.OpenLastFileAtLaunch && File.Exists(path)) Controller.Execute(this, new Command.Open(new Document(path)));
+		}
+
 		private void HandleExecuteEvent(object sender, CommandEventArgs e)
 		{
 			switch (e.Command.CommandId)
@@ -142,36 +165,43 @@ namespace BobBuilder
 					break;
 				case Command.CommandId.Open:
 					// A file that could not be read gets no tabs.
-					if (null == e.Command.Exception) ShowDocument(e.Command.Document);
+					if (null != e.Command.Exception) break;
+					ShowDocument(e.Command.Document);
+					if (!string.IsNullOrEmpty(e.Command.Document.Filepath)) s_LastFile.Set(e.Command.Document.Filepath);
+					break;
+				case Command.CommandId.Save:
+					s_LastFile.Set(e.Command.Document.Filepath);
 					break;
 			}
 		}
 
 		/// <summary>
 		/// Editors share one pane and previews another, so a preview brought to the front never hides
-		/// its editor.
+		/// its editor. With the option on and a second screen, the previews float on that screen.
 		/// </summary>
 		private void ShowDocument(Document document)
 		{
 			Editor editor = new Editor(document);
 			Browser browser = new Browser(document);
-			DockPane editors = PaneOf<Editor>();
-			DockPane browsers = PaneOf<Browser>();
+			Screen second = Glob.Options.OpenBrowserOnSecondMonitor ? Array.Find(Screen.AllScreens, screen => !screen.Primary) : null;
+			DockPane editors = PaneOf<Editor>(DockState.Document);
+			DockPane browsers = PaneOf<Browser>(null == second ? DockState.Document : DockState.Float);
 
 			if (null != editors) editor.Show(editors, null);
 			else editor.Show(_DockPanel, DockState.Document);
 
 			if (null != browsers) browser.Show(browsers, null);
+			else if (null != second) browser.Show(_DockPanel, second.WorkingArea);
 			else browser.Show(editor.Pane, DockAlignment.Right, 0.5);
 
 			editor.Activate();
 		}
 
-		private DockPane PaneOf<T>() where T : ContentBase
+		private DockPane PaneOf<T>(DockState state) where T : ContentBase
 		{
 			foreach (IDockContent content in _DockPanel.Contents)
 			{
-				if (content is T && content.DockHandler.DockState == DockState.Document) return content.DockHandler.Pane;
+				if (content is T && content.DockHandler.DockState == state) return content.DockHandler.Pane;
 			}
 			return null;
 		}
@@ -185,6 +215,7 @@ namespace BobBuilder
 			Controller.Execute(this, closeAll);
 			e.Cancel = closeAll.Cancel;
 			base.OnFormClosing(e);
+			if (!e.Cancel) _Position.Save();
 		}
 
 		protected override void Dispose(bool disposing)

@@ -57,10 +57,10 @@ namespace Common
 
         public override Type BindToType(string assemblyName, string typeName)
         {
-            // With the assembly part removed, Type.GetType only searches the calling assembly and
-            // mscorlib.
+            // With the assembly part removed, each type, generic arguments included, is looked up
+            // in the calling assembly and mscorlib, then in the target assemblies.
             typeName = _Unversion.Replace(typeName, String.Empty);
-            Type tryType = Type.GetType(typeName);
+            Type tryType = FindTypeGeneric(typeName);
             if (_Binder != null)
             {
                 // The inner binder receives the stripped typeName, and its result replaces ours.

@@ -22,6 +22,11 @@ namespace Common
 			get { return Convert.ToBoolean(Settings.Get(Key, _Name, _DefaultValue)); }
 		}
 
+		public string Text
+		{
+			get { return Convert.ToString(Settings.Get(Key, _Name, _DefaultValue)); }
+		}
+
 		public void Set(object value)
 		{
 			Settings.Set(Key, _Name, value);
