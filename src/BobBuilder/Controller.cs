@@ -109,8 +109,9 @@ namespace BobBuilder
 				{
 					using (MemoryStream ms = new MemoryStream())
 					{
-						// Download
-						System.Net.WebRequest request = System.Net.WebRequest.Create(@"http://www.codeproject.com/info/codeproject_template.zip");
+						// Download; BOBBUILDER_TEMPLATE_URL points it at another server, such as a local one.
+						string address = Environment.GetEnvironmentVariable("BOBBUILDER_TEMPLATE_URL");
+						System.Net.WebRequest request = System.Net.WebRequest.Create(string.IsNullOrEmpty(address) ? @"http://www.codeproject.com/info/codeproject_template.zip" : address);
 						using (Stream stream = request.GetResponse().GetResponseStream())
 						{
 							// The response stream is read in 1 MB chunks and buffered in memory,
