@@ -10,13 +10,6 @@ namespace BobBuilder.Tests
 	/// </summary>
 	public class DocumentJobsTests
 	{
-		private static string TempFile(string text)
-		{
-			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".html");
-			File.WriteAllText(path, text);
-			return path;
-		}
-
 		[Fact]
 		public void StartShowsTheMainWindowWithNoDocument()
 		{
@@ -46,7 +39,7 @@ namespace BobBuilder.Tests
 		[Fact]
 		public void OpenReadsTheFile()
 		{
-			string path = TempFile("<p>opened</p>");
+			string path = Window.TempFile("<p>opened</p>");
 			using (Window window = new Window())
 			{
 				Controller.Execute(window.Form, new Command.Open(new Document(path)));
@@ -72,7 +65,7 @@ namespace BobBuilder.Tests
 		[Fact]
 		public void TypingChangesTheDocumentMarksTheTabAndReachesThePreview()
 		{
-			string path = TempFile("<p></p>");
+			string path = Window.TempFile("<p></p>");
 			using (Window window = new Window())
 			{
 				Controller.Execute(window.Form, new Command.Open(new Document(path)));
@@ -102,7 +95,7 @@ namespace BobBuilder.Tests
 		[Fact]
 		public void SaveAllWritesEveryDocument()
 		{
-			string first = TempFile("1"), second = TempFile("2");
+			string first = Window.TempFile("1"), second = Window.TempFile("2");
 			using (Window window = new Window())
 			{
 				Controller.Execute(window.Form, new Command.Open(new Document(first)));

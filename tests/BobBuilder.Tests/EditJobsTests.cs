@@ -14,9 +14,7 @@ namespace BobBuilder.Tests
 	{
 		private static TextArea Open(Window window, string text)
 		{
-			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".html");
-			File.WriteAllText(path, text);
-			Controller.Execute(window.Form, new Command.Open(new Document(path)));
+			Controller.Execute(window.Form, new Command.Open(new Document(Window.TempFile(text))));
 			return Window.EditorControl(window.Editors.Last()).ActiveTextArea;
 		}
 

@@ -53,6 +53,16 @@ namespace BobBuilder.Tests
 		public List<Editor> Editors { get { return DockPanel.Contents.OfType<Editor>().ToList(); } }
 		public List<Browser> Browsers { get { return DockPanel.Contents.OfType<Browser>().ToList(); } }
 
+		/// <summary>
+		/// A new file in the temp folder holding the text.
+		/// </summary>
+		public static string TempFile(string text)
+		{
+			string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".html");
+			System.IO.File.WriteAllText(path, text);
+			return path;
+		}
+
 		public static EditorControl EditorControl(Editor editor) { return editor.Controls.OfType<EditorControl>().Single(); }
 
 		public ToolStripMenuItem MenuItem(string menu, string item)

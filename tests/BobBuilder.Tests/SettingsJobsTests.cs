@@ -88,8 +88,7 @@ namespace BobBuilder.Tests
 		[Fact]
 		public void TheFileLastOpenedOpensAtStartOnlyWhenTheOptionIsOn()
 		{
-			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".html");
-			File.WriteAllText(path, "<p>last</p>");
+			string path = Window.TempFile("<p>last</p>");
 			try
 			{
 				Glob.Options.OpenLastFileAtLaunch = true;
