@@ -43,7 +43,13 @@ namespace BobBuilder
 		public string TextMessage
 		{
 			get { return _Message.Text; }
-			set { _Message.Text = value; }
+			set
+			{
+				_Message.Text = value;
+				int height = TextRenderer.MeasureText(value, _Message.Font, new Size(ClientSize.Width - _Message.Padding.Horizontal, 0), TextFormatFlags.WordBreak).Height + _Message.Padding.Vertical;
+				ClientSize = new Size(ClientSize.Width, ClientSize.Height + height - _Message.Height);
+				_Message.Height = height;
+			}
 		}
 	}
 }

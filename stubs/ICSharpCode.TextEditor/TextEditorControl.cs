@@ -44,6 +44,7 @@ namespace ICSharpCode.TextEditor
 			{
 				_Properties = value;
 				foreach (TextArea area in _Areas) area.Font = value.Font;
+				PerformLayout();
 			}
 		}
 

@@ -58,7 +58,7 @@ namespace BobBuilder.Tests
 				window.Click("&Edit", "&Undo");
 				Assert.Equal("see http://x.org now", area.Text);
 
-				area.Select(4, 12);
+				area.Select(4, 13);
 				window.Click("F&ormat", "&Linkify");
 				Assert.Equal("see <a href=\"http://x.org\">http://x.org</a> now", area.Text);
 				area.Select(0, 3);

@@ -10,11 +10,12 @@ namespace BobBuilder.Actions
 	{
 		public override void Execute(TextArea textArea)
 		{
-			string address = textArea.SelectedText.Trim();
+			string selected = textArea.SelectedText;
+			string address = selected.Trim();
 			if (address.Length == 0) return;
 			string link = "<a href=\"" + address + "\">" + address + "</a>";
-			int start = textArea.SelectionStart;
-			textArea.Document.Replace(start, textArea.SelectionLength, link);
+			int start = textArea.SelectionStart + selected.Length - selected.TrimStart().Length;
+			textArea.Document.Replace(start, address.Length, link);
 			textArea.Caret.Offset = start + link.Length;
 		}
 	}
