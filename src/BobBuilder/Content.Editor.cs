@@ -131,9 +131,10 @@ namespace BobBuilder
       {
       if(command.Document.Id != Document.Id) return;
 
-      // Inserting the contents changes the text, so TextChanged is raised directly and the preview
-      // refreshes without waiting for the timer.
+      // Inserting the contents changes the text, so the Document takes it and TextChanged is raised
+      // directly; the preview refreshes without waiting for the timer.
       _Control.ExecuteAction(new TableOfContents());
+      Document.Text = _Control.Text;
       Controller.Execute(this, new Command.TextChanged(Document));
       }
     #endregion
@@ -188,6 +189,7 @@ namespace BobBuilder
     protected override void Dispose(bool disposing)
       {
       if (disposing && (components != null)) components.Dispose();
+      if (disposing) _Timer.Dispose();
       base.Dispose(disposing);
       }
 

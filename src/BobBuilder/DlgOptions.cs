@@ -684,12 +684,14 @@ namespace BobBuilder
 
 		private void Font_Click(object sender, EventArgs e)
 		{
-			FontDialog fontDialog = new FontDialog();
-			// Starts the font dialog on the current editor font.
-			fontDialog.Font = LazyFont;
+			using (FontDialog fontDialog = new FontDialog())
+			{
+				// Starts the font dialog on the current editor font.
+				fontDialog.Font = LazyFont;
 
-			if (System.Windows.Forms.DialogResult.OK == fontDialog.ShowDialog(this))
-				_Font = fontDialog.Font;
+				if (System.Windows.Forms.DialogResult.OK == fontDialog.ShowDialog(this))
+					_Font = fontDialog.Font;
+			}
 		}
 
 		private void Reset_Click(object sender, EventArgs e)

@@ -129,6 +129,12 @@ namespace BobBuilder.Tests
 				{
 					Controller.ExecuteEvent -= veto;
 				}
+				// Yes to saving a never-saved document, then a cancelled Save As: it stays open; No drops it.
+				document.Text += "changed";
+				Window.Answer("Yes", "Cancel");
+				Assert.True(((Command.Close)Controller.Execute(window.Form, new Command.Close(document))).Cancel);
+				Assert.Single(window.Editors);
+				Window.Answer("No");
 				Controller.Execute(window.Form, new Command.Close(document));
 				Window.Pump();
 				Assert.Empty(window.Editors);

@@ -96,6 +96,30 @@ namespace BobBuilder.Tests
 		}
 
 		/// <summary>
+		/// Clicks the named buttons in order, one in each modal dialog that comes up from now on.
+		/// </summary>
+		public static void Answer(params string[] buttons)
+		{
+			Queue<string> answers = new Queue<string>(buttons);
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+			timer.Tick += delegate
+			{
+				Button button = Application.OpenForms.Cast<Form>().Where(form => form.Modal).SelectMany(Controls)
+					.OfType<Button>().FirstOrDefault(b => b.Visible && b.Text.Replace("&", "") == answers.Peek());
+				if (button == null) return;
+				answers.Dequeue();
+				if (answers.Count == 0) timer.Dispose();
+				button.PerformClick();
+			};
+			timer.Start();
+		}
+
+		private static IEnumerable<Control> Controls(Control parent)
+		{
+			return parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Controls(child)));
+		}
+
+		/// <summary>
 		/// Changes are dropped, so closing asks nothing.
 		/// </summary>
 		public void Dispose()
