@@ -164,7 +164,7 @@ namespace Common
             return null;
         }
 
-        private static Regex _Unversion = new Regex(", (?<assembly>[^(mscorlib|System|Microsoft)]+?[^,]*?), Version=[^,]*?, Culture=[^,]*?, PublicKeyToken=(?:null|[0-9a-fA-F]*)", RegexOptions.Compiled);
+        private static Regex _Unversion = new Regex(", (?<assembly>(?!mscorlib|System|Microsoft)[^,]+?), Version=[^,]*?, Culture=[^,]*?, PublicKeyToken=(?:null|[0-9a-fA-F]*)", RegexOptions.Compiled);
         private static List<string> _StaticTargetAssemblyNames = null;
     }
 }

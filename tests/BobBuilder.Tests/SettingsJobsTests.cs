@@ -190,6 +190,7 @@ namespace BobBuilder.Tests
 			Assert.Null(new Common.DeserializationBinder2().BindToType("ICSharpCode.TextEditor", "ICSharpCode.TextEditor.Document.IndentStyle"));
 			Common.DeserializationBinder2.TargetAssemblyNames.Add("ICSharpCode.TextEditor");
 			Assert.Equal(typeof(IndentStyle), new Common.DeserializationBinder2().BindToType("ICSharpCode.TextEditor" + other, "ICSharpCode.TextEditor.Document.IndentStyle"));
+			Assert.Equal("Shapes.Circle", Common.DeserializationBinder2.Unversion("Shapes.Circle, Shapes, Version=2.0.0.0, Culture=neutral, PublicKeyToken=null"));
 
 			List<IndentStyle> styles = new List<IndentStyle> { IndentStyle.Auto };
 			Assert.Equal(styles, new BinaryFormatter { Binder = binder }.Deserialize(SavedByAnotherVersion(styles)));
