@@ -39,7 +39,7 @@ namespace BobBuilder.Actions
 
 					var headings = _Headings.Matches(textArea.Document.TextContent);
 
-					ICollection<M> ms = new List<M>(headings.Count);
+					ICollection<HeadingMatch> accepted = new List<HeadingMatch>(headings.Count);
 					int k = 0;
 					// Anchor indices count only accepted headings, so numbering stays gapless: the
 					// third accepted heading gets "heading0002".
@@ -54,14 +54,14 @@ namespace BobBuilder.Actions
 						{
 							if (level <= Glob.Options.MaxHeadingForTableOfContents)
 							{
-								ms.Add(new M(k++, match, level));
+								accepted.Add(new HeadingMatch(k++, match, level));
 							}
 						}
 					}
 
 					// Edits go last heading first, so offsets from the one match over the original
 					// text stay valid for earlier headings.
-					foreach (var m in ms.Reverse())
+					foreach (var m in accepted.Reverse())
 					{
 						var textGroup = Tag.FromGroup(m.Match.Groups["text"]);
 
@@ -81,11 +81,11 @@ namespace BobBuilder.Actions
 							count++;
 						}
 
-						var ancr = "<a id=\"" + m.Anchor + "\" name=\"" + m.Anchor + "\">";
-						if (aopenGroup == null || !aopenGroup.Text.Equals(ancr, StringComparison.OrdinalIgnoreCase))
+						var anchor = "<a id=\"" + m.Anchor + "\" name=\"" + m.Anchor + "\">";
+						if (aopenGroup == null || !aopenGroup.Text.Equals(anchor, StringComparison.OrdinalIgnoreCase))
 						{
-							textArea.Document.Insert(textGroup.Start, ancr);
-							if (textGroup.Start < offset) offset += ancr.Length;
+							textArea.Document.Insert(textGroup.Start, anchor);
+							if (textGroup.Start < offset) offset += anchor.Length;
 							count++;
 
 							if (aopenGroup != null)
@@ -107,7 +107,7 @@ namespace BobBuilder.Actions
 					// end, so the table is one list whatever order the levels come in.
 					Stack<int> levels = new Stack<int>();
 					string tableOfContents = _Heading + "\n";
-					foreach (M m in ms)
+					foreach (HeadingMatch m in accepted)
 					{
 						var level = m.Level;
 						while (levels.Count > 1 && level < levels.Peek())
@@ -307,7 +307,7 @@ namespace BobBuilder.Actions
 
 			public string GetAttribute(string attribute)
 			{
-				var re = new Regex(@"" + attribute + @"\s*=\s*(?<quote>['""])(?<value>.*?)\k<quote>", RegexOptions.IgnoreCase);
+				var re = new Regex(attribute + @"\s*=\s*(?<quote>['""])(?<value>.*?)\k<quote>", RegexOptions.IgnoreCase);
 				var matches = re.Matches(Text);
 				if (matches == null)
 					return null;
@@ -334,7 +334,7 @@ namespace BobBuilder.Actions
 			}
 		}
 
-		private class M
+		private class HeadingMatch
 		{
 			public int Index { get; set; }
 			public Match Match { get; set; }
@@ -346,7 +346,7 @@ namespace BobBuilder.Actions
 				get { return AnchorNamePrefix + Index.ToString("0000"); }
 			}
 
-			public M(int index, Match match, int level)
+			public HeadingMatch(int index, Match match, int level)
 			{
 				Index = index;
 				Match = match;
