@@ -86,7 +86,7 @@ namespace Common
                 string newTypeName = typeName.Substring(0, start);
 
                 int count = 0;
-                int comaIndex = 0;
+                int argumentStart = 0;
                 int copyFrom = 0;
                 for (int i = 0; i < targs.Length; i++)
                 {
@@ -98,8 +98,8 @@ namespace Common
                         // argument begins and ends. Deeper brackets belong to the argument itself.
                         if (count == 1)
                         {
-                            comaIndex = i + 1;
-                            newTypeName += targs.Substring(copyFrom, comaIndex - copyFrom);
+                            argumentStart = i + 1;
+                            newTypeName += targs.Substring(copyFrom, argumentStart - copyFrom);
                         }
                     }
                     if (c == ']')
@@ -107,7 +107,7 @@ namespace Common
                         count--;
                         if (count == 0)
                         {
-                            string subname = targs.Substring(comaIndex, i - comaIndex);
+                            string subname = targs.Substring(argumentStart, i - argumentStart);
                             Type t = FindTypeGeneric(subname);
                             if (t != null)
                             {
