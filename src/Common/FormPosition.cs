@@ -24,7 +24,7 @@ namespace Common
 				Settings.Set(Key, "WindowState", (int)state );
 				// Maximised or minimised bounds are not saved, so the stored normal bounds are
 				// kept.
-				if ( (int)state != (int)FormWindowState.Normal )
+				if ( state != FormWindowState.Normal )
 					return;
 			}
 
