@@ -39,8 +39,7 @@ namespace BobBuilder
 				// company and then the product.
 				app_data = Path.Combine(app_data, Application.CompanyName);
 				app_data = Path.Combine(app_data, Application.ProductName);
-				string filepath = Path.Combine(app_data, "editor.settings");
-				return filepath;
+				return Path.Combine(app_data, "editor.settings");
 			}
 		}
 		public static void LoadEditorProperties()
@@ -136,8 +135,7 @@ namespace BobBuilder
 				string app_data = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 				app_data = Path.Combine(app_data, Application.CompanyName);
 				app_data = Path.Combine(app_data, Application.ProductName);
-				string filepath = Path.Combine(app_data, "global.settings");
-				return filepath;
+				return Path.Combine(app_data, "global.settings");
 			}
 		}
 
