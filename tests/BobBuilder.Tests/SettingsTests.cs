@@ -16,7 +16,7 @@ namespace BobBuilder.Tests
 	/// The Options dialog, settings that last, the last file, the preview's monitor, window position and
 	/// the binders.
 	/// </summary>
-	public class SettingsJobsTests
+	public class SettingsTests
 	{
 		/// <summary>
 		/// Glob's folder, named after the program's company and product.

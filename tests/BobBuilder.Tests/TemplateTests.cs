@@ -9,7 +9,7 @@ using Xunit;
 
 namespace BobBuilder.Tests
 {
-	public class TemplateJobTests
+	public class TemplateTests
 	{
 		[Fact]
 		public void NewUsesTheTemplateDownloadedFromTheSetAddress()

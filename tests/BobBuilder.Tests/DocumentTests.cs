@@ -8,7 +8,7 @@ namespace BobBuilder.Tests
 	/// <summary>
 	/// Start, New, Open, editing, Save and Close, run through the main window.
 	/// </summary>
-	public class DocumentJobsTests
+	public class DocumentTests
 	{
 		[Fact]
 		public void StartShowsTheMainWindowWithNoDocument()

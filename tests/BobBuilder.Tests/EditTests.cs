@@ -10,7 +10,7 @@ namespace BobBuilder.Tests
 	/// <summary>
 	/// The Edit, Format, Window and Tools menus on the active editor.
 	/// </summary>
-	public class EditJobsTests
+	public class EditTests
 	{
 		private static TextArea Open(Window window, string text)
 		{
